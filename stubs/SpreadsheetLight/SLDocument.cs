@@ -4,7 +4,6 @@
 // column widths worked out from the cells' text. Rows and columns count from 1.
 using System;
 using System.Collections.Generic;
-using System.Drawing;
 using System.Linq;
 using DocumentFormat.OpenXml;
 using DocumentFormat.OpenXml.Packaging;
@@ -42,8 +41,6 @@ namespace SpreadsheetLight
 
         SLCell GetCell(int row, int column)
         {
-            if (row < 1 || column < 1)
-                throw new ArgumentOutOfRangeException(row < 1 ? "row" : "column", "Rows and columns count from 1.");
             SortedDictionary<int, SLCell> cellsOfRow;
             if (!cells.TryGetValue(row, out cellsOfRow))
             {
@@ -71,7 +68,7 @@ namespace SpreadsheetLight
 
         public void SetCellValue(int row, int column, InlineString value)
         {
-            GetCell(row, column).Value = (InlineString)value.CloneNode(true);
+            GetCell(row, column).Value = value;
         }
 
         /// <summary>
@@ -88,8 +85,6 @@ namespace SpreadsheetLight
                     .DefaultIfEmpty(0).Max();
                 if (longest > 0)
                     columnWidths[column] = longest + 2;
-                else
-                    columnWidths.Remove(column);
             }
         }
 
@@ -131,7 +126,7 @@ namespace SpreadsheetLight
 
                 WorkbookStylesPart stylesPart = workbookPart.AddNewPart<WorkbookStylesPart>();
                 stylesPart.Stylesheet = new Stylesheet(
-                    new Fonts(new DocumentFormat.OpenXml.Spreadsheet.Font(new FontSize { Val = 11 }, new FontName { Val = "Calibri" })),
+                    new Fonts(new Font(new FontSize { Val = 11 }, new FontName { Val = "Calibri" })),
                     fills,
                     new Borders(new Border()),
                     new CellStyleFormats(new CellFormat { FontId = 0, FillId = 0, BorderId = 0 }),
