@@ -4,6 +4,7 @@ using System.Windows;
 using System.IO;
 using System.Windows.Controls;
 using System.Diagnostics;
+using System.Windows.Threading;
 
 namespace MCDC_WPF
 {
@@ -33,10 +34,12 @@ namespace MCDC_WPF
         /// Runs the whole pipeline on the UI thread, so the button is disabled and relabelled until
         /// it finishes.
         /// </summary>
-        private void button1_Click(object sender, RoutedEventArgs e)
+        private async void button1_Click(object sender, RoutedEventArgs e)
         {
             button1.IsEnabled = false;
             button1.Content = "Waiting...";
+            // Lets the new label render before the pipeline blocks the UI thread.
+            await Dispatcher.Yield(DispatcherPriority.Background);
             bool TestCaseGenerated = true;
             bool checkBoolExpr = false;
             //Check if File is writeable or not
@@ -92,6 +95,8 @@ namespace MCDC_WPF
             {
                 MessageBox.Show("Syntax Error or Invalid Character in Input String", "Error", MessageBoxButton.OK);
             }
+            // Clicks queued during the run reach the still disabled button first and are dropped.
+            await Dispatcher.Yield(DispatcherPriority.Background);
             // Restored on every path so a failed run does not leave the button disabled.
             button1.Content = "Generate";
             button1.IsEnabled = true;

@@ -71,6 +71,11 @@ namespace MCDC_WPF
                 else if (temp_boolExpression[position] == ')')
                 {
                     parenthesisCount--;
+                    // A ')' before its matching '(' is rejected at once.
+                    if (parenthesisCount < 0)
+                    {
+                        return false;
+                    }
                 }
                 // Allowed characters are parentheses, '|', '&', letters, '_' and the rule digits 1
                 // to 5.
@@ -107,10 +112,10 @@ namespace MCDC_WPF
                     return false;
                 }
 
-                if (position == 0)
+                if (position < temp_boolExpression.Length - 1)
                 {
-                    // A name directly followed by '(' is treated as a call and rejected; likewise
-                    // ')' directly followed by a name at the end.
+                    // A name directly followed by '(' anywhere is treated as a call and rejected;
+                    // likewise ')' directly followed by a name at the end.
                     if (char.IsLetterOrDigit(temp_boolExpression[position]) &&
                         temp_boolExpression[position + 1] == '(')
                     {
@@ -126,7 +131,7 @@ namespace MCDC_WPF
                     }
                 }
             }
-            // Only the final balance is checked, so every '(' needs a matching ')'.
+            // Every '(' needs a matching ')'.
             if (parenthesisCount != 0)
             {
                 Diagnosis = false;

@@ -142,7 +142,7 @@ namespace MCDC_WPF.Tests
         [Fact]
         public void InputThatDoesNotEvaluateShowsTheParsingError()
         {
-            Generate("a&b(c)");
+            Generate("(a|b)c&d");
 
             Assert.Equal("Syntax Error or Invalid Character in Input String", MessageBox.Shown[0]);
             Assert.Equal("Error in parsing input", MessageBox.Shown.Last());

@@ -11,6 +11,8 @@ namespace MCDC_WPF.Tests
         [InlineData("(a&b")]
         [InlineData("a&b)")]
         [InlineData("a&()")]
+        [InlineData("a&b(c)")]
+        [InlineData("a)|(b")]
         [InlineData("a||b")]
         [InlineData("a&|b")]
         [InlineData("123")]
