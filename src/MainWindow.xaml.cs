@@ -17,7 +17,7 @@ namespace MCDC_WPF
         {
             InitializeComponent();
         }
-        private void help_Click(System.Object sender, System.Windows.RoutedEventArgs e)
+        private void help_Click(object sender, RoutedEventArgs e)
         {
             try
             {

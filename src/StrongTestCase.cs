@@ -1,3 +1,5 @@
+using System;
+using System.Collections.Generic;
 using System.Linq;
 
 namespace MCDC_WPF
@@ -13,42 +15,42 @@ namespace MCDC_WPF
         /// Row indices stored in pairs: entries 2n and 2n+1 are the two rows of one independence
         /// pair, and isPairTcOfCon holds the differing column twice at the same positions.
         /// </summary>
-        public System.Collections.Generic.List<int> indexOfStrong = new System.Collections.Generic.List<int>();
-        public System.Collections.Generic.List<int> isPairTcOfCon = new System.Collections.Generic.List<int>();
+        public List<int> indexOfStrong = new List<int>();
+        public List<int> isPairTcOfCon = new List<int>();
 
         /// <summary>
         /// Same paired layout as indexOfStrong, kept only for pairs whose both rows pass every
         /// rule.
         /// </summary>
-        public System.Collections.Generic.List<int> indexOfStrongRule = new System.Collections.Generic.List<int>();
-        public System.Collections.Generic.List<int> isPairTcOfConRule = new System.Collections.Generic.List<int>();
+        public List<int> indexOfStrongRule = new List<int>();
+        public List<int> isPairTcOfConRule = new List<int>();
 
-        public System.Collections.Generic.List<string> listOfStrong = new System.Collections.Generic.List<string>();
-        public System.Collections.Generic.List<string> o_listOfStrong = new System.Collections.Generic.List<string>();
-        public System.Collections.Generic.List<int> orderOfOutput = new System.Collections.Generic.List<int>();
+        public List<string> listOfStrong = new List<string>();
+        public List<string> o_listOfStrong = new List<string>();
+        public List<int> orderOfOutput = new List<int>();
 
         /// <summary>
         /// Every pair of rows whose outcomes differ, stored two by two, regardless of how many
         /// conditions changed between them.
         /// </summary>
-        public System.Collections.Generic.List<int> toggledOuputList = new System.Collections.Generic.List<int>();
-        public System.Collections.Generic.List<int> toggledOuputListRule = new System.Collections.Generic.List<int>();
+        public List<int> toggledOuputList = new List<int>();
+        public List<int> toggledOuputListRule = new List<int>();
         /// <summary>
         /// Columns with no rule-passing independence pair; filled only when rules exist, and drives
         /// enhancedfilterTestCase.
         /// </summary>
-        public System.Collections.Generic.List<int> missingCondition = new System.Collections.Generic.List<int>();
+        public List<int> missingCondition = new List<int>();
         bool[,] array1;
         bool ruleExists = false;
-        System.Collections.Generic.List<string> list1;
-        System.Collections.Generic.List<string> list2;
+        List<string> list1;
+        List<string> list2;
 
         /// <summary>
         /// arr holds one row per test case and one column per condition; lst_1 is compared row by
         /// row to decide whether the outcome toggled, and lst_2 is the matching display form copied
         /// into the output.
         /// </summary>
-        public StrongTestCase(bool[,] arr, System.Collections.Generic.List<string> lst_1, System.Collections.Generic.List<string> lst_2)
+        public StrongTestCase(bool[,] arr, List<string> lst_1, List<string> lst_2)
         {
             this.array1 = arr;
             this.list1 = lst_1;
@@ -182,7 +184,7 @@ namespace MCDC_WPF
                             {
                                 posInRule3--;
                             }
-                            if (k == temp_myRule.RuleNo3[j].Count - 1 && System.Math.Abs(posInRule3) != temp_myRule.RuleNo3[j].Count)
+                            if (k == temp_myRule.RuleNo3[j].Count - 1 && Math.Abs(posInRule3) != temp_myRule.RuleNo3[j].Count)
                             {
                                 flagForRules = false;
                                 if (i % 2 == 0)
@@ -388,7 +390,7 @@ namespace MCDC_WPF
                         {
                             posInRule3--;
                         }
-                        if (k == temp_myRule.RuleNo3[j].Count - 1 && System.Math.Abs(posInRule3) != temp_myRule.RuleNo3[j].Count)
+                        if (k == temp_myRule.RuleNo3[j].Count - 1 && Math.Abs(posInRule3) != temp_myRule.RuleNo3[j].Count)
                         {
                             flagForRules = false;
                             if (i % 2 == 0)
@@ -470,11 +472,11 @@ namespace MCDC_WPF
             }
             // For each missing condition, reqList holds the columns that must stay equal across
             // the pair: every column not in any rule group containing that condition.
-            System.Collections.Generic.List<System.Collections.Generic.List<int>> reqList = new System.Collections.Generic.List<System.Collections.Generic.List<int>>();
+            List<List<int>> reqList = new List<List<int>>();
             for (int i = 0; i < missingCondition.Count; i++)
             {
-                System.Collections.Generic.List<int> ait = new System.Collections.Generic.List<int>();
-                System.Collections.Generic.List<int> bit = new System.Collections.Generic.List<int>();
+                List<int> ait = new List<int>();
+                List<int> bit = new List<int>();
                 // Rule groups store condition positions rather than column indices, so the column
                 // is mapped to a position here and back through IndexOf below.
                 int missingPos = temp_myVerifyBoolean.ConditionPosition[missingCondition[i]];
