@@ -35,18 +35,19 @@ namespace MCDC_WPF
         private List<String> tempListBoolExp = new List<String>();
 
         /// <summary>
-        /// temp_1 holds indexes into temp_2 of the condition tokens; every entry must point at a
-        /// non-empty token, because the first character is read.
+        /// temp_conditionPosition holds indexes into temp_listBoolExpression of the condition
+        /// tokens; every entry must point at a non-empty token, because the first character is
+        /// read.
         /// </summary>
-        public MutualExclusiveRule(List<int> temp_1, List<String> temp_2)
+        public MutualExclusiveRule(List<int> temp_conditionPosition, List<String> temp_listBoolExpression)
         {
-            tempConditionPos = temp_1;
-            tempListBoolExp = temp_2;
+            tempConditionPos = temp_conditionPosition;
+            tempListBoolExp = temp_listBoolExpression;
 
-            isRuleChecked = new bool[5, temp_1.Count];
+            isRuleChecked = new bool[5, temp_conditionPosition.Count];
 
             // initialization
-            isWeightedCondition = new char[temp_1.Count];
+            isWeightedCondition = new char[temp_conditionPosition.Count];
             for (int i = 0; i < isWeightedCondition.Length; i++)
             {
                 isWeightedCondition[i] = '-';

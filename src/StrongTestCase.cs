@@ -40,21 +40,21 @@ namespace MCDC_WPF
         /// enhancedfilterTestCase.
         /// </summary>
         public List<int> missingCondition = new List<int>();
-        bool[,] array1;
+        bool[,] binaryCombination;
         bool ruleExists = false;
-        List<string> list1;
-        List<string> list2;
+        List<string> resultOfCalculation;
+        List<string> resultOfConversion;
 
         /// <summary>
-        /// arr holds one row per test case and one column per condition; lst_1 is compared row by
-        /// row to decide whether the outcome toggled, and lst_2 is the matching display form copied
-        /// into the output.
+        /// temp_binaryCombination holds one row per test case and one column per condition;
+        /// temp_resultOfCalculation is compared row by row to decide whether the outcome toggled,
+        /// and temp_resultOfConversion is the matching display form copied into the output.
         /// </summary>
-        public StrongTestCase(bool[,] arr, List<string> lst_1, List<string> lst_2)
+        public StrongTestCase(bool[,] temp_binaryCombination, List<string> temp_resultOfCalculation, List<string> temp_resultOfConversion)
         {
-            this.array1 = arr;
-            this.list1 = lst_1;
-            this.list2 = lst_2;
+            this.binaryCombination = temp_binaryCombination;
+            this.resultOfCalculation = temp_resultOfCalculation;
+            this.resultOfConversion = temp_resultOfConversion;
         }
         /// <summary>
         /// Builds the pair lists first, then applies rules only if any of RuleNo1 to RuleNo4 is
@@ -62,19 +62,19 @@ namespace MCDC_WPF
         /// </summary>
         public void filterTestCase(MutualExclusiveRule temp_myRule, VerifyBooleanExpression temp_myVerifyBoolean)
         {
-            for (int i = 0; i < array1.GetLength(0) - 1; i++)
+            for (int i = 0; i < binaryCombination.GetLength(0) - 1; i++)
             {
-                for (int j = i + 1; j < array1.GetLength(0); j++)
+                for (int j = i + 1; j < binaryCombination.GetLength(0); j++)
                 {
                     int count = 0;
                     int diffInColumn = 0;
                     bool flag = true;
                     // Stops at the second differing column, so count ends as 0, 1 or 2 and
                     // diffInColumn records the first difference only.
-                    for (int k = 0; k < array1.GetLength(1); k++)
+                    for (int k = 0; k < binaryCombination.GetLength(1); k++)
                     {
 
-                        if (array1[i, k] != array1[j, k])
+                        if (binaryCombination[i, k] != binaryCombination[j, k])
                         {
                             count++;
                         }
@@ -91,7 +91,7 @@ namespace MCDC_WPF
                     }
                     if (count == 1)
                     {
-                        if (list1[i] != list1[j])
+                        if (resultOfCalculation[i] != resultOfCalculation[j])
                         {
                             indexOfStrong.Add(i);
                             indexOfStrong.Add(j);
@@ -101,7 +101,7 @@ namespace MCDC_WPF
                     }
                     // Collected for every outcome flip, including pairs that differ in several
                     // conditions, as candidates for later gap filling.
-                    if (list1[i] != list1[j])
+                    if (resultOfCalculation[i] != resultOfCalculation[j])
                     {
                         toggledOuputList.Add(i);
                         toggledOuputList.Add(j);
@@ -123,7 +123,7 @@ namespace MCDC_WPF
                         for (int k = 0; k < temp_myRule.RuleNo1[j].Count; k++)
                         {
                             int findValue = temp_myVerifyBoolean.ConditionPosition.IndexOf(temp_myRule.RuleNo1[j][k]);
-                            if (!array1[indexOfStrong[i], findValue])
+                            if (!binaryCombination[indexOfStrong[i], findValue])
                             {
                                 onCount++;
                             }
@@ -149,7 +149,7 @@ namespace MCDC_WPF
                         for (int k = 0; k < temp_myRule.RuleNo2[j].Count; k++)
                         {
                             int findValue = temp_myVerifyBoolean.ConditionPosition.IndexOf(temp_myRule.RuleNo2[j][k]);
-                            if (array1[indexOfStrong[i], findValue])
+                            if (binaryCombination[indexOfStrong[i], findValue])
                             {
                                 offCount++;
                             }
@@ -176,11 +176,11 @@ namespace MCDC_WPF
                         for (int k = 0; k < temp_myRule.RuleNo3[j].Count; k++)
                         {
                             int findValue = temp_myVerifyBoolean.ConditionPosition.IndexOf(temp_myRule.RuleNo3[j][k]);
-                            if (array1[indexOfStrong[i], findValue])
+                            if (binaryCombination[indexOfStrong[i], findValue])
                             {
                                 posInRule3++;
                             }
-                            else if (!array1[indexOfStrong[i], findValue])
+                            else if (!binaryCombination[indexOfStrong[i], findValue])
                             {
                                 posInRule3--;
                             }
@@ -208,11 +208,11 @@ namespace MCDC_WPF
                         {
 
                             int findValue = temp_myVerifyBoolean.ConditionPosition.IndexOf(temp_myRule.RuleNo4[j][k]);
-                            if (array1[indexOfStrong[i], findValue])
+                            if (binaryCombination[indexOfStrong[i], findValue])
                             {
                                 on++;
                             }
-                            else if (!array1[indexOfStrong[i], findValue])
+                            else if (!binaryCombination[indexOfStrong[i], findValue])
                             {
                                 off++;
                             }
@@ -241,13 +241,13 @@ namespace MCDC_WPF
                         {
 
                             int findValue = temp_myVerifyBoolean.ConditionPosition.IndexOf(temp_myRule.RuleNo5[j][k]);
-                            if (temp_myRule.isWeightedCondition[findValue] == 'w' && array1[indexOfStrong[i], findValue])
+                            if (temp_myRule.isWeightedCondition[findValue] == 'w' && binaryCombination[indexOfStrong[i], findValue])
                             {
                                 wp = true;
                             }
                             else if (temp_myRule.isWeightedCondition[findValue] == 'n')
                             {
-                                nwp &= array1[indexOfStrong[i], findValue];
+                                nwp &= binaryCombination[indexOfStrong[i], findValue];
                             }
                             if (k == temp_myRule.RuleNo5[j].Count - 1 && wp)
                             {
@@ -283,15 +283,15 @@ namespace MCDC_WPF
             {
                 // IndexOf returns the first pair for each column, so only one pair per condition
                 // is exported, ordered by column.
-                for (int column = 0; column < array1.GetLength(1); column++)
+                for (int column = 0; column < binaryCombination.GetLength(1); column++)
                 {
                     int index = isPairTcOfConRule.IndexOf(column);
                     if (index != -1)
                     {
                         // index is always even because both entries of a pair share the column, so
                         // index + 1 is its partner.
-                        listOfStrong.Add(list2[indexOfStrongRule[index]]); listOfStrong.Add(list2[indexOfStrongRule[index + 1]]);
-                        o_listOfStrong.Add(list1[indexOfStrongRule[index]]); o_listOfStrong.Add(list1[indexOfStrongRule[index + 1]]);
+                        listOfStrong.Add(resultOfConversion[indexOfStrongRule[index]]); listOfStrong.Add(resultOfConversion[indexOfStrongRule[index + 1]]);
+                        o_listOfStrong.Add(resultOfCalculation[indexOfStrongRule[index]]); o_listOfStrong.Add(resultOfCalculation[indexOfStrongRule[index + 1]]);
                         orderOfOutput.Add(column + 1);
                     }
                     else
@@ -302,13 +302,13 @@ namespace MCDC_WPF
             }
             else
             {
-                for (int column = 0; column < array1.GetLength(1); column++)
+                for (int column = 0; column < binaryCombination.GetLength(1); column++)
                 {
                     int index = isPairTcOfCon.IndexOf(column);
                     if (index != -1)
                     {
-                        listOfStrong.Add(list2[indexOfStrong[index]]); listOfStrong.Add(list2[indexOfStrong[index + 1]]);
-                        o_listOfStrong.Add(list1[indexOfStrong[index]]); o_listOfStrong.Add(list1[indexOfStrong[index + 1]]);
+                        listOfStrong.Add(resultOfConversion[indexOfStrong[index]]); listOfStrong.Add(resultOfConversion[indexOfStrong[index + 1]]);
+                        o_listOfStrong.Add(resultOfCalculation[indexOfStrong[index]]); o_listOfStrong.Add(resultOfCalculation[indexOfStrong[index + 1]]);
                         orderOfOutput.Add(column + 1);
                     }
                 }
@@ -332,7 +332,7 @@ namespace MCDC_WPF
                     for (int k = 0; k < temp_myRule.RuleNo1[j].Count; k++)
                     {
                         int findValue = temp_myVerifyBoolean.ConditionPosition.IndexOf(temp_myRule.RuleNo1[j][k]);
-                        if (!array1[toggledOuputList[i], findValue])
+                        if (!binaryCombination[toggledOuputList[i], findValue])
                         {
                             onCount++;
                         }
@@ -357,7 +357,7 @@ namespace MCDC_WPF
                     for (int k = 0; k < temp_myRule.RuleNo2[j].Count; k++)
                     {
                         int findValue = temp_myVerifyBoolean.ConditionPosition.IndexOf(temp_myRule.RuleNo2[j][k]);
-                        if (array1[toggledOuputList[i], findValue])
+                        if (binaryCombination[toggledOuputList[i], findValue])
                         {
                             offCount++;
                         }
@@ -382,11 +382,11 @@ namespace MCDC_WPF
                     for (int k = 0; k < temp_myRule.RuleNo3[j].Count; k++)
                     {
                         int findValue = temp_myVerifyBoolean.ConditionPosition.IndexOf(temp_myRule.RuleNo3[j][k]);
-                        if (array1[toggledOuputList[i], findValue])
+                        if (binaryCombination[toggledOuputList[i], findValue])
                         {
                             posInRule3++;
                         }
-                        else if (!array1[toggledOuputList[i], findValue])
+                        else if (!binaryCombination[toggledOuputList[i], findValue])
                         {
                             posInRule3--;
                         }
@@ -409,11 +409,11 @@ namespace MCDC_WPF
                     {
 
                         int findValue = temp_myVerifyBoolean.ConditionPosition.IndexOf(temp_myRule.RuleNo4[j][k]);
-                        if (array1[toggledOuputList[i], findValue])
+                        if (binaryCombination[toggledOuputList[i], findValue])
                         {
                             on++;
                         }
-                        else if (!array1[toggledOuputList[i], findValue])
+                        else if (!binaryCombination[toggledOuputList[i], findValue])
                         {
                             off++;
                         }
@@ -440,13 +440,13 @@ namespace MCDC_WPF
                     {
 
                         int findValue = temp_myVerifyBoolean.ConditionPosition.IndexOf(temp_myRule.RuleNo5[j][k]);
-                        if (temp_myRule.isWeightedCondition[findValue] == 'w' && array1[toggledOuputList[i], findValue])
+                        if (temp_myRule.isWeightedCondition[findValue] == 'w' && binaryCombination[toggledOuputList[i], findValue])
                         {
                             wp = true;
                         }
                         else if (temp_myRule.isWeightedCondition[findValue] == 'n')
                         {
-                            nwp &= array1[toggledOuputList[i], findValue];
+                            nwp &= binaryCombination[toggledOuputList[i], findValue];
                         }
                         if (k == temp_myRule.RuleNo5[j].Count - 1 && wp)
                         {
@@ -475,8 +475,8 @@ namespace MCDC_WPF
             List<List<int>> reqList = new List<List<int>>();
             for (int i = 0; i < missingCondition.Count; i++)
             {
-                List<int> ait = new List<int>();
-                List<int> bit = new List<int>();
+                List<int> sameRuleColumns = new List<int>();
+                List<int> reqColumns = new List<int>();
                 // Rule groups store condition positions rather than column indices, so the column
                 // is mapped to a position here and back through IndexOf below.
                 int missingPos = temp_myVerifyBoolean.ConditionPosition[missingCondition[i]];
@@ -484,9 +484,9 @@ namespace MCDC_WPF
                 {
                     if (temp_myRule.RuleNo1[j].IndexOf(missingPos) != -1)
                     {
-                        foreach (int ao in temp_myRule.RuleNo1[j])
+                        foreach (int pos in temp_myRule.RuleNo1[j])
                         {
-                            ait.Add(temp_myVerifyBoolean.ConditionPosition.IndexOf(ao));
+                            sameRuleColumns.Add(temp_myVerifyBoolean.ConditionPosition.IndexOf(pos));
                         }
                     }
                 }
@@ -494,9 +494,9 @@ namespace MCDC_WPF
                 {
                     if (temp_myRule.RuleNo2[j].IndexOf(missingPos) != -1)
                     {
-                        foreach (int ao in temp_myRule.RuleNo2[j])
+                        foreach (int pos in temp_myRule.RuleNo2[j])
                         {
-                            ait.Add(temp_myVerifyBoolean.ConditionPosition.IndexOf(ao));
+                            sameRuleColumns.Add(temp_myVerifyBoolean.ConditionPosition.IndexOf(pos));
                         }
                     }
                 }
@@ -504,9 +504,9 @@ namespace MCDC_WPF
                 {
                     if (temp_myRule.RuleNo3[j].IndexOf(missingPos) != -1)
                     {
-                        foreach (int ao in temp_myRule.RuleNo3[j])
+                        foreach (int pos in temp_myRule.RuleNo3[j])
                         {
-                            ait.Add(temp_myVerifyBoolean.ConditionPosition.IndexOf(ao));
+                            sameRuleColumns.Add(temp_myVerifyBoolean.ConditionPosition.IndexOf(pos));
                         }
                     }
                 }
@@ -514,9 +514,9 @@ namespace MCDC_WPF
                 {
                     if (temp_myRule.RuleNo4[j].IndexOf(missingPos) != -1)
                     {
-                        foreach (int ao in temp_myRule.RuleNo4[j])
+                        foreach (int pos in temp_myRule.RuleNo4[j])
                         {
-                            ait.Add(temp_myVerifyBoolean.ConditionPosition.IndexOf(ao));
+                            sameRuleColumns.Add(temp_myVerifyBoolean.ConditionPosition.IndexOf(pos));
                         }
                     }
                 }
@@ -524,21 +524,21 @@ namespace MCDC_WPF
                 {
                     if (temp_myRule.RuleNo5[j].IndexOf(missingPos) != -1)
                     {
-                        foreach (int ao in temp_myRule.RuleNo5[j])
+                        foreach (int pos in temp_myRule.RuleNo5[j])
                         {
-                            ait.Add(temp_myVerifyBoolean.ConditionPosition.IndexOf(ao));
+                            sameRuleColumns.Add(temp_myVerifyBoolean.ConditionPosition.IndexOf(pos));
                         }
                     }
                 }
-                ait = ait.Distinct().ToList();
-                for (int ao = 0; ao < temp_myVerifyBoolean.ConditionPosition.Count; ao++)
+                sameRuleColumns = sameRuleColumns.Distinct().ToList();
+                for (int column = 0; column < temp_myVerifyBoolean.ConditionPosition.Count; column++)
                 {
-                    if (ait.IndexOf(ao) == -1)
+                    if (sameRuleColumns.IndexOf(column) == -1)
                     {
-                        bit.Add(ao);
+                        reqColumns.Add(column);
                     }
                 }
-                reqList.Add(bit);
+                reqList.Add(reqColumns);
             }
             for (int i = 0; i < missingCondition.Count; i++)
             {
@@ -548,46 +548,46 @@ namespace MCDC_WPF
                 {
                     int o1 = toggledOuputListRule[j];
                     int o2 = toggledOuputListRule[j + 1];
-                    bool ch1 = false;
-                    bool ch2 = true;
+                    bool reqColumnChanged = false;
+                    bool pairUsable = true;
                     int miss = missingCondition[i];
                     // A pair is usable only when the missing condition itself changes between its
                     // rows.
-                    if (array1[o1, miss] == array1[o2, miss])
+                    if (binaryCombination[o1, miss] == binaryCombination[o2, miss])
                     {
                         if (j % 2 == 0)
                         {
                             j++;
                         }
-                        ch2 = false;
+                        pairUsable = false;
                         continue;
                     }
                     else
                     {
                         foreach (int k in reqList[i])
                         {
-                            if (array1[o1, k] != array1[o2, k])
+                            if (binaryCombination[o1, k] != binaryCombination[o2, k])
                             {
-                                ch1 = true;
+                                reqColumnChanged = true;
                                 break;
                             }
                         }
                     }
-                    if (ch1)
+                    if (reqColumnChanged)
                     {
                         if (j % 2 == 0)
                         {
                             j++;
                         }
-                        ch2 = false;
+                        pairUsable = false;
                         continue;
                     }
                     // The first qualifying pair is taken and the search stops, giving at most one
                     // extra pair per missing condition.
-                    if (ch2 && (j % 2 == 0))
+                    if (pairUsable && (j % 2 == 0))
                     {
-                        listOfStrong.Add(list2[o1]); listOfStrong.Add(list2[o2]);
-                        o_listOfStrong.Add(list1[o1]); o_listOfStrong.Add(list1[o2]);
+                        listOfStrong.Add(resultOfConversion[o1]); listOfStrong.Add(resultOfConversion[o2]);
+                        o_listOfStrong.Add(resultOfCalculation[o1]); o_listOfStrong.Add(resultOfCalculation[o2]);
                         orderOfOutput.Add(miss + 1);
                         break;
                     }
