@@ -42,7 +42,7 @@ namespace MCDC_WPF
                     // true.
                     int index = binaryCombination.Length * column + row;
                     int result = (1 & index >> column);
-                    binaryCombination[row, column] = (result == 0) ? false : true;
+                    binaryCombination[row, column] = result != 0;
                 }
             }
 
@@ -88,8 +88,7 @@ namespace MCDC_WPF
                     else if (item == "&")
                         sb.Append("&");
                 }
-                String temp_str = sb.ToString();
-                resultOfConversion.Add(temp_str);
+                resultOfConversion.Add(sb.ToString());
                 sb.Clear();
             }
             #endregion
@@ -111,8 +110,7 @@ namespace MCDC_WPF
                 #region calculate
                 try
                 {
-                    String temp_str = interpreter.Eval(resultOfConversion[j]).ToString();
-                    resultOfCalculation.Add(temp_str);
+                    resultOfCalculation.Add(interpreter.Eval(resultOfConversion[j]).ToString());
                 }
                 catch (Exception ex)
                 {

@@ -127,8 +127,7 @@ namespace MCDC_WPF
 
         private void createResultUsedInTCD()
         {
-            int orderlist_len = my_orderlist.Count;
-            for (int i = 0; i < orderlist_len; i++)
+            for (int i = 0; i < my_orderlist.Count; i++)
             {
                 string temp_true = "{";
                 string temp_false = "{";
@@ -245,14 +244,14 @@ namespace MCDC_WPF
                 }
                 if (i % 2 == 0)
                 {
-                    myFile.SetCellValue(i2 + 1, 1, "condition no. " + (my_orderlist[i / 2]).ToString()); //adding condition no. to cell in column 1.
+                    myFile.SetCellValue(i2 + 1, 1, "condition no. " + my_orderlist[i / 2].ToString()); //adding condition no. to cell in column 1.
                     tempIndex = my_orderlist[i / 2];
                 }
                 else
                 {
                     // The order value is 1-based, so it is shifted by one to index
                     // my_condition_position.
-                    condition_pos = my_condition_position[(my_orderlist[i / 2] - 1)];
+                    condition_pos = my_condition_position[my_orderlist[i / 2] - 1];
                     myFile.SetCellValue(i2 + 1, 1, my_name_of_condition[condition_pos]);
                 }
                 
@@ -273,8 +272,8 @@ namespace MCDC_WPF
             {
                 myFile.SetCellValue(i + 2, 6, tdcTRUE[i]);
                 myFile.SetCellValue(i + 2, 5, "Condition no. " + (i + 1).ToString());
-                myFile.SetCellValue(i + 4 + (tdc_falsePos), 6, tdcFALSE[i]);
-                myFile.SetCellValue(i + 4 + (tdc_falsePos), 5, "Condition no. " + (i + 1).ToString());
+                myFile.SetCellValue(i + 4 + tdc_falsePos, 6, tdcFALSE[i]);
+                myFile.SetCellValue(i + 4 + tdc_falsePos, 5, "Condition no. " + (i + 1).ToString());
             }
             myFile.AutoFitColumn(1, 6);
             #region Save & Open Excel file

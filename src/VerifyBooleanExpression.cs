@@ -31,15 +31,10 @@ namespace MCDC_WPF
         /// </returns>
         public Boolean CheckTheExpression()
         {
-            // initialize
-            Boolean Diagnosis = true;
-
             // delete the space in the string
             temp_boolExpression = temp_boolExpression.Replace(" ", "");
 
-            Diagnosis = CheckSyntax();
-
-            return Diagnosis;
+            return CheckSyntax();
         }
         /// <summary>
         /// here is the syntax checking of the program
@@ -83,7 +78,7 @@ namespace MCDC_WPF
                     temp_boolExpression[position] != ')' &&
                     temp_boolExpression[position] != '|' &&
                     temp_boolExpression[position] != '&' &&
-                    !(char.IsLetter(temp_boolExpression[position])) &&
+                    !char.IsLetter(temp_boolExpression[position]) &&
                     temp_boolExpression[position] != '_' &&
                     temp_boolExpression[position] != '1' &&
                     temp_boolExpression[position] != '2' &&
